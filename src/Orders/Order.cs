@@ -1,5 +1,4 @@
 using Jalrinix.WorkOrder.Categories;
-using Jalrinix.WorkOrder.Devices;
 using Jalrinix.WorkOrder.Users;
 using System;
 using System.Collections.Generic;

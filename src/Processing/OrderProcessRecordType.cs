@@ -1,0 +1,12 @@
+namespace Jalrinix.WorkOrder.Processing
+{
+    /// <summary>
+    /// 处理记录类型
+    /// </summary>
+    public enum OrderProcessRecordType
+    {
+        Normal,
+        Operation,
+        Receive
+    }
+}
