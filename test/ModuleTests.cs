@@ -1,4 +1,8 @@
+using Jalrinix.WorkOrder.Categories;
 using Jalrinix.WorkOrder.Orders;
+using Jalrinix.WorkOrder.Processing;
+using Jalrinix.WorkOrder.Tags;
+using Microsoft.Extensions.DependencyInjection;
 using Volo.Abp.ObjectMapping;
 using Xunit;
 
@@ -7,7 +11,7 @@ namespace Jalrinix.WorkOrder.Tests
     public class ModuleTests : WorkOrderTestBase
     {
         [Fact]
-        public void Module_starts_and_maps_an_order_to_its_changed_event()
+        public void Module_starts_maps_an_order_to_its_changed_event_and_resolves_its_services()
         {
             var order = new Order(Guid.NewGuid(), null, "Printer jammed").SetCode("202601010001");
             order.SetStatus(OrderStatus.Reviewing);
@@ -19,6 +23,16 @@ namespace Jalrinix.WorkOrder.Tests
             Assert.Equal("Printer jammed", eto.Title);
             Assert.Equal(OrderStatus.Reviewing, eto.Status);
             Assert.Null(eto.CurrentHandlers);
+            foreach (var service in new[]
+            {
+                typeof(IOrderManager), typeof(IOrderLogManager), typeof(IOrderProcessManager), typeof(IOrderRepository),
+                typeof(IOrderReadOnlyRepository), typeof(IOrderLogRepository), typeof(ICategoryRepository), typeof(ICategoryReadOnlyRepository),
+                typeof(IOrderPauseRecordRepository), typeof(IOrderProcessRecordRepository), typeof(IOrderProcessRepository),
+                typeof(IOrderTransformationRepository), typeof(ITagRepository)
+            })
+            {
+                Assert.IsAssignableFrom(service, Application.ServiceProvider.GetRequiredService(service));
+            }
         }
     }
 }

@@ -5,6 +5,7 @@ using Volo.Abp;
 using Volo.Abp.DependencyInjection;
 using Volo.Abp.EventBus.Distributed;
 using Volo.Abp.Modularity;
+using Volo.Abp.Timing;
 using Volo.Abp.Users;
 using Xunit;
 
@@ -13,6 +14,16 @@ namespace Jalrinix.WorkOrder.Tests
     [DependsOn(typeof(WorkOrderDomainModule))]
     public class WorkOrderTestModule : AbpModule
     {
+    }
+
+    /// <summary>
+    /// The application's clock: the real time unless a test fixes it.
+    /// </summary>
+    public class TestClock : IClock, ISingletonDependency
+    {
+        public DateTime? Fixed { get; set; }
+
+        public DateTime Now => Fixed ?? DateTime.Now;
     }
 
     /// <summary>
@@ -46,6 +57,8 @@ namespace Jalrinix.WorkOrder.Tests
         protected T Get<T>() => Application.ServiceProvider.GetRequiredService<T>();
 
         protected List<object> Events => Get<DistributedEventCollector>().Events;
+
+        protected TestClock Clock => Get<TestClock>();
 
         public async Task InitializeAsync()
         {

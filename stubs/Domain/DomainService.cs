@@ -31,11 +31,11 @@ namespace Volo.Abp.Domain.Services
         protected override ServiceDescriptor CreateServiceDescriptor(Type implementationType, object serviceKey,
             Type exposingServiceType, List<ServiceIdentifier> allExposingServiceTypes, ServiceLifetime lifeTime)
         {
-            if (serviceKey != null || exposingServiceType != implementationType || !typeof(DomainService).IsAssignableFrom(implementationType))
+            if (serviceKey != null || !typeof(DomainService).IsAssignableFrom(implementationType))
             {
                 return base.CreateServiceDescriptor(implementationType, serviceKey, exposingServiceType, allExposingServiceTypes, lifeTime);
             }
-            return ServiceDescriptor.Describe(implementationType, serviceProvider =>
+            return ServiceDescriptor.Describe(exposingServiceType, serviceProvider =>
             {
                 var service = (DomainService)ActivatorUtilities.CreateInstance(serviceProvider, implementationType);
                 service.LazyServiceProvider = new AbpLazyServiceProvider(serviceProvider);
