@@ -41,6 +41,8 @@ namespace Jalrinix.WorkOrder.Orders
             OrderFaultInfos = new List<OrderFaultInfo>();
             Articles = new List<OrderKnowledgeAttachment>();
             AuditRecords = new List<OrderAuditRecord>();
+            Todos = new List<OrderTodo>();
+            CompleteTodos = new List<OrderCompleteTodo>();
         }
         /// <summary>
         /// A new ticket starts in INIT, with Started true and an internal contact type. The code is
@@ -79,6 +81,8 @@ namespace Jalrinix.WorkOrder.Orders
             OrderFaultInfos = new List<OrderFaultInfo>();
             Articles = new List<OrderKnowledgeAttachment>();
             AuditRecords = new List<OrderAuditRecord>();
+            Todos = new List<OrderTodo>();
+            CompleteTodos = new List<OrderCompleteTodo>();
         }
 
         public string Code { get; private set; }
