@@ -1,9 +1,11 @@
 using Jalrinix.AbpExtensions.Users;
 using Jalrinix.DynamicForm;
 using Jalrinix.Todo;
+using Jalrinix.WorkOrder.Orders;
 
 using Microsoft.Extensions.DependencyInjection;
 
+using Volo.Abp;
 using Volo.Abp.AutoMapper;
 using Volo.Abp.BackgroundWorkers;
 using Volo.Abp.Modularity;
@@ -37,6 +39,12 @@ namespace Jalrinix.WorkOrder
                 // and is not ignored fails at startup.
                 options.AddMaps<WorkOrderDomainModule>(validate: true);
             });
+        }
+
+        public override async Task OnApplicationInitializationAsync(ApplicationInitializationContext context)
+        {
+            // Starts the hourly restart of paused orders.
+            await context.AddBackgroundWorkerAsync<OrderBackgroundWorker>();
         }
     }
 }

@@ -3,6 +3,7 @@ using Jalrinix.WorkOrder.Orders;
 using Jalrinix.WorkOrder.Processing;
 using Jalrinix.WorkOrder.Tags;
 using Microsoft.Extensions.DependencyInjection;
+using Volo.Abp.BackgroundWorkers;
 using Volo.Abp.ObjectMapping;
 using Xunit;
 
@@ -11,7 +12,7 @@ namespace Jalrinix.WorkOrder.Tests
     public class ModuleTests : WorkOrderTestBase
     {
         [Fact]
-        public void Module_starts_maps_an_order_to_its_changed_event_and_resolves_its_services()
+        public void Module_starts_maps_an_order_to_its_changed_event_resolves_its_services_and_starts_the_worker()
         {
             var order = new Order(Guid.NewGuid(), null, "Printer jammed").SetCode("202601010001");
             order.SetStatus(OrderStatus.Reviewing);
@@ -33,6 +34,7 @@ namespace Jalrinix.WorkOrder.Tests
             {
                 Assert.IsAssignableFrom(service, Application.ServiceProvider.GetRequiredService(service));
             }
+            Assert.Contains(Get<OrderBackgroundWorker>(), Get<IBackgroundWorkerManager>().Workers);
         }
     }
 }

@@ -25,13 +25,15 @@ namespace Jalrinix.WorkOrder.Categories
         }
 
         /// <summary>
-        /// It completes without touching categories, so links to the deleted form stay in place.
+        /// Removes the deleted form from every category that links it.
         /// </summary>
         public async Task HandleEventAsync(EntityDeletingEventData<Form> eventData)
         {
-
-            await Task.CompletedTask;
-
+            foreach (var category in await _categoryRepository.GetListByFormAsync(eventData.Entity.Id))
+            {
+                category.RemoveForm(eventData.Entity.Id);
+                await _categoryRepository.UpdateAsync(category);
+            }
         }
     }
 }
