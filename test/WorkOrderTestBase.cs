@@ -17,13 +17,15 @@ namespace Jalrinix.WorkOrder.Tests
     }
 
     /// <summary>
-    /// The application's clock: the real time unless a test fixes it.
+    /// The application's clock: the real time unless a test fixes it, after the queued readings.
     /// </summary>
     public class TestClock : IClock, ISingletonDependency
     {
         public DateTime? Fixed { get; set; }
 
-        public DateTime Now => Fixed ?? DateTime.Now;
+        public Queue<DateTime> Next { get; } = new Queue<DateTime>();
+
+        public DateTime Now => Next.TryDequeue(out var next) ? next : Fixed ?? DateTime.Now;
     }
 
     /// <summary>

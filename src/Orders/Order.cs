@@ -382,7 +382,7 @@ namespace Jalrinix.WorkOrder.Orders
 
         public virtual Order UpdateTodoState(Guid todoItemId, string state)
         {
-            Todos.FirstOrDefault(x => x.TodoItemId == todoItemId).SetState(state);
+            Todos.FirstOrDefault(x => x.TodoItemId == todoItemId)?.SetState(state);
             return this;
         }
 

@@ -31,7 +31,7 @@ namespace Jalrinix.WorkOrder.Orders
 
         public virtual OrderExtraForm SetCompleted()
         {
-            if (Necessary && !Submitted && NeedAudit && !Audited)
+            if (Necessary && !Submitted && !Audited)
             {
                 Completed = false;
             }

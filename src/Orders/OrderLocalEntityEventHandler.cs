@@ -70,8 +70,8 @@ namespace Jalrinix.WorkOrder.Orders
             }
             else if (order.IsProcessCompleted())
             {
-                // This assumes CreatorId is set, because .Value throws on null.
-                eto.CurrentHandlers = new List<System.Guid> { order.CreatorId.Value };
+                // An order with no creator has no one to hand back to.
+                eto.CurrentHandlers = order.CreatorId == null ? new List<System.Guid>() : new List<System.Guid> { order.CreatorId.Value };
             }
             else
             {

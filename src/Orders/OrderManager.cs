@@ -15,6 +15,7 @@ namespace Jalrinix.WorkOrder.Orders
 {
     public class OrderManager : DomainService, IOrderManager
     {
+        private static readonly SemaphoreSlim CodeLock = new SemaphoreSlim(1, 1);
         private readonly ICancellationTokenProvider _cancellationTokenProvider;
         private readonly IOrderRepository _orderRepository;
         private readonly ICategoryRepository _categoryRepository;
@@ -44,14 +45,23 @@ namespace Jalrinix.WorkOrder.Orders
 
         public async Task<Order> CreateAsync(Order order)
         {
-            // The sequence number comes from how many orders exist for today's date. Two
-            // concurrent creates can read the same count and produce duplicate codes.
-            var currentCount = await _orderRepository.GetCountAsync(Clock.Now, CancellationToken);
-            // With step 4, the fifth order on 2024-03-07 gets code 202403070005. A day's
-            // tenth-thousand order widens to five digits rather than wrapping.
-            string code = GenerateCodeAsync(4, currentCount);
-            order.SetCode(code);
-            return await _orderStore.CreateAsync(order);
+            // The sequence number comes from how many orders exist for the date read once here.
+            // Creates take turns, so that no two read the same count before either is stored.
+            await CodeLock.WaitAsync(CancellationToken);
+            try
+            {
+                var now = Clock.Now;
+                var currentCount = await _orderRepository.GetCountAsync(now, CancellationToken);
+                // With step 4, the fifth order on 2024-03-07 gets code 202403070005. A day's
+                // tenth-thousand order widens to five digits rather than wrapping.
+                string code = GenerateCodeAsync(now, 4, currentCount);
+                order.SetCode(code);
+                return await _orderStore.CreateAsync(order);
+            }
+            finally
+            {
+                CodeLock.Release();
+            }
         }
 
         public async Task DeleteAsync(Guid id) => await _orderStore.DeleteAsync(id, CancellationToken);
@@ -60,10 +70,10 @@ namespace Jalrinix.WorkOrder.Orders
         /// <summary>
         /// 生成工单编号
         /// </summary>
-        private string GenerateCodeAsync(int step = 5, long currentCount = 0)
+        private string GenerateCodeAsync(DateTime now, int step = 5, long currentCount = 0)
         {
             // The default step of 5 is not used here, because the only caller passes 4.
-            return Clock.Now.ToString("yyyy-MM-dd").Replace("-", "")
+            return now.ToString("yyyy-MM-dd").Replace("-", "")
                 + (currentCount + 1).ToString().PadLeft(step, '0');
         }
 

@@ -32,6 +32,11 @@ namespace Jalrinix.WorkOrder.Orders
                 {
                     await _orderRepository.EnsureCollectionLoadedAsync(order, x => x.Todos);
                     var todo = order.Todos.FirstOrDefault(x => x.TodoItemId == eventData.Entity.Id);
+                    // An order that holds no link to this to-do item has nothing to update.
+                    if (todo == null)
+                    {
+                        return;
+                    }
                     todo.Title = eventData.Entity.Title;
                     // Any state not listed, including ones added later, maps to "待办".
                     var state = "待办";

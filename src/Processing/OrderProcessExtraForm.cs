@@ -65,7 +65,7 @@ namespace Jalrinix.WorkOrder.Processing
         /// </summary>
         public virtual OrderProcessExtraForm SetCompleted()
         {
-            if (Necessary && !Submitted && NeedAudit && Audited == false)
+            if (Necessary && !Submitted && Audited == false)
             {
                 Completed = false;
             }

@@ -55,6 +55,9 @@ namespace Jalrinix.WorkOrder.Tests.Jobs
                 texts.Add(Assert.Single(order.Todos).State);
             }
 
+            await Get<IDistributedEventBus>().PublishAsync(new EntityUpdatedEto<TodoItemEto>(
+                new TodoItemEto { Id = Guid.NewGuid(), Title = "unlinked", SourceData = order.Id.ToString(), State = TodoItemState.Done }));
+
             Assert.Equal(new[] { "处理中", "处理完成", "待办" }, texts);
             Assert.Equal("call back None", order.Todos.Single().Title);
         }

@@ -25,10 +25,11 @@ namespace Jalrinix.WorkOrder.Tests.Jobs
             Clock.Fixed = new DateTime(2026, 3, 6, 23, 0, 0);
             var yesterday = await CreateAsync();
             Clock.Fixed = new DateTime(2026, 3, 7, 8, 0, 0);
-            await CreateAsync();
+            Clock.Next.Enqueue(new DateTime(2026, 3, 6, 23, 59, 59));
+            var acrossMidnight = await Manager.CreateAsync(new Order(Guid.NewGuid(), null, "valve"));
             var order = await CreateAsync();
 
-            Assert.Equal("202603060001", yesterday.Code);
+            Assert.Equal(("202603060001", "202603060002"), (yesterday.Code, acrossMidnight.Code));
             Assert.Equal("202603070002", order.Code);
             Assert.Same(order, await Get<IOrderRepository>().FindAsync(order.Id));
             var log = Assert.Single(await Get<IOrderLogRepository>().GetListAllAsync(order.Id));
@@ -36,6 +37,8 @@ namespace Jalrinix.WorkOrder.Tests.Jobs
             var eto = Events.OfType<OrderChangedEto>().Last();
             Assert.Equal((order.Id, "202603070002", "pump leak", order.CreatorId), (eto.Id, eto.Code, eto.Title, eto.CreatorId));
             Assert.Empty(eto.CurrentHandlers);
+            var parallel = await Task.WhenAll(Enumerable.Range(0, 1000).Select(_ => Task.Run(() => Manager.CreateAsync(new Order(Guid.NewGuid(), null, "valve")))));
+            Assert.Equal(1000, parallel.Select(x => x.Code).Distinct().Count());
         }
 
         [Fact]
