@@ -8,7 +8,7 @@ using System.Threading;
 namespace Jalrinix.WorkOrder.Orders
 {
     /// <summary>
-    /// Main order repository. List queries default to a maxResultCount of 2147483647, which is
+    /// Main order repository. List queries default to a maxResultCount of int.MaxValue, which is
     /// int.MaxValue and in practice means no limit.
     /// </summary>
     public interface IOrderRepository : IRepository<Order, Guid>
@@ -32,7 +32,7 @@ namespace Jalrinix.WorkOrder.Orders
             string filter = null,
             Guid? auditor = null,
             string sorting = null,
-            int maxResultCount = 2147483647,
+            int maxResultCount = int.MaxValue,
             int skipCount = 0,
             CancellationToken cancellationToken = default);
 
@@ -45,7 +45,7 @@ namespace Jalrinix.WorkOrder.Orders
             string filter = null,
             Guid? creator = null,
             string sorting = null,
-            int maxResultCount = 2147483647,
+            int maxResultCount = int.MaxValue,
             int skipCount = 0,
             CancellationToken cancellationToken = default);
 
@@ -60,7 +60,7 @@ namespace Jalrinix.WorkOrder.Orders
             string filter = null,
             Guid? creator = null,
             string sorting = null,
-            int maxResultCount = 2147483647,
+            int maxResultCount = int.MaxValue,
             int skipCount = 0,
             CancellationToken cancellationToken = default);
 
@@ -87,7 +87,7 @@ namespace Jalrinix.WorkOrder.Orders
         /// <param name="maxResultCount"></param>
         /// <param name="skipCount"></param>
         /// <returns></returns>
-        Task<List<Order>> GetCopyToUsersAsync(Guid userId, string sorting = null, int maxResultCount = 2147483647, int skipCount = 0);
+        Task<List<Order>> GetCopyToUsersAsync(Guid userId, string sorting = null, int maxResultCount = int.MaxValue, int skipCount = 0);
 
         /// <summary>
         /// Count that pairs with GetCopyToUsersAsync.
@@ -117,7 +117,7 @@ namespace Jalrinix.WorkOrder.Orders
     string filter = "",
             Guid? deviceId = null,
             bool includeDetails = false,
-            int maxResultCount = 2147483647,
+            int maxResultCount = int.MaxValue,
             int skipCount = 0,
             CancellationToken cancellationToken = default);
 
@@ -130,7 +130,7 @@ namespace Jalrinix.WorkOrder.Orders
         /// Creator queries require organizationUnitId but accept null.
         /// </summary>
         Task<IList<Order>> GetListByCreatorAsync(Guid creator, Guid? organizationUnitId, string sorting = "CreationTime", string filter = "",
-            bool includeDetails = false, int maxResultCount = 2147483647, int skipCount = 0, CancellationToken cancellationToken = default);
+            bool includeDetails = false, int maxResultCount = int.MaxValue, int skipCount = 0, CancellationToken cancellationToken = default);
 
         Task<long> GetCountByCreatorAsync(Guid creator, Guid? organizationUnitId, string filter = "", CancellationToken cancellationToken = default);
 
@@ -139,17 +139,17 @@ namespace Jalrinix.WorkOrder.Orders
         /// than CreationTime.
         /// </summary>
         Task<IList<Order>> GetPendingListAsync(Guid userId, Guid? organizationUnitId, string sorting = "", string filter = "",
-            bool includeDetails = false, int maxResultCount = 2147483647, int skipCount = 0, CancellationToken cancellationToken = default);
+            bool includeDetails = false, int maxResultCount = int.MaxValue, int skipCount = 0, CancellationToken cancellationToken = default);
 
         Task<long> GetPendingCountAsync(Guid userId, Guid? organizationUnitId, string filter = "", CancellationToken cancellationToken = default);
 
         Task<IList<Order>> GetProcessingListAsync(Guid userId, Guid? organizationUnitId, string sorting = "CreationTime", string filter = "",
-            bool includeDetails = false, int maxResultCount = 2147483647, int skipCount = 0, CancellationToken cancellationToken = default);
+            bool includeDetails = false, int maxResultCount = int.MaxValue, int skipCount = 0, CancellationToken cancellationToken = default);
 
         Task<long> GetProcessingCountAsync(Guid userId, Guid? organizationUnitId, string filter = "", CancellationToken cancellationToken = default);
 
         Task<IList<Order>> GetProcessedListAsync(Guid userId, Guid? organizationUnitId, string sorting = "CreationTime", string filter = "",
-            bool includeDetails = false, int maxResultCount = 2147483647, int skipCount = 0, CancellationToken cancellationToken = default);
+            bool includeDetails = false, int maxResultCount = int.MaxValue, int skipCount = 0, CancellationToken cancellationToken = default);
 
         Task<long> GetProcessedCountAsync(Guid userId, Guid? organizationUnitId, string filter = "", CancellationToken cancellationToken = default);
 
@@ -157,7 +157,7 @@ namespace Jalrinix.WorkOrder.Orders
         /// There are several GetListAsync and GetCountAsync overloads. Named arguments help avoid
         /// binding to an unintended overload.
         /// </summary>
-        Task<List<Order>> GetListAsync(Guid? organizationUnitId = null, string filter = null, int maxResultCount = 2147483647, int skipCount = 0, string sorting = "CreationTime", bool includeDetails = false, CancellationToken cancellationToken = default);
+        Task<List<Order>> GetListAsync(Guid? organizationUnitId = null, string filter = null, int maxResultCount = int.MaxValue, int skipCount = 0, string sorting = "CreationTime", bool includeDetails = false, CancellationToken cancellationToken = default);
 
         Task<int> GetCountAsync(Guid? organizationUnitId = null, string filter = null, CancellationToken cancellationToken = default);
 
@@ -165,7 +165,7 @@ namespace Jalrinix.WorkOrder.Orders
         /// Matches orders where the user is either the creator or a handler.
         /// </summary>
         Task<IList<Order>> GetMyListAsync(Guid creatorOrHandler, Guid? organizationUnitId = null, string sorting = "CreationTime", string filter = "",
-            bool includeDetails = false, int maxResultCount = 2147483647, int skipCount = 0, CancellationToken cancellationToken = default);
+            bool includeDetails = false, int maxResultCount = int.MaxValue, int skipCount = 0, CancellationToken cancellationToken = default);
 
         Task<long> GetMyCountAsync(Guid creatorOrHandler, Guid? organizationUnitId = null, string filter = "", CancellationToken cancellationToken = default);
 

@@ -21,21 +21,21 @@ namespace Jalrinix.WorkOrder.Orders
             => Task.FromResult(QueryCompleted(organizationUnitId, filter, auditor).Count());
 
         public Task<List<Order>> GetListOfCompletedAsync(Guid? organizationUnitId, string filter = null, Guid? auditor = null, string sorting = null,
-            int maxResultCount = 2147483647, int skipCount = 0, CancellationToken cancellationToken = default)
+            int maxResultCount = int.MaxValue, int skipCount = 0, CancellationToken cancellationToken = default)
             => Task.FromResult(QueryCompleted(organizationUnitId, filter, auditor).SortAndPage(sorting, Order.DefaultSorting, skipCount, maxResultCount).ToList());
 
         public Task<int> GetCountOfProcessedAsync(string filter = null, Guid? creator = null, CancellationToken cancellationToken = default)
             => Task.FromResult(QueryProcessed(filter, creator).Count());
 
         public Task<List<Order>> GetListOfProcessedAsync(string filter = null, Guid? creator = null, string sorting = null,
-            int maxResultCount = 2147483647, int skipCount = 0, CancellationToken cancellationToken = default)
+            int maxResultCount = int.MaxValue, int skipCount = 0, CancellationToken cancellationToken = default)
             => Task.FromResult(QueryProcessed(filter, creator).SortAndPage(sorting, Order.DefaultSorting, skipCount, maxResultCount).ToList());
 
         public Task<int> GetCountOfAuditingAsync(Guid? organizationUnitId, string filter = null, Guid? creator = null, CancellationToken cancellationToken = default)
             => Task.FromResult(QueryAuditing(organizationUnitId, filter, creator).Count());
 
         public Task<List<Order>> GetListOfAuditingAsync(Guid? organizationUnitId, string filter = null, Guid? creator = null, string sorting = null,
-            int maxResultCount = 2147483647, int skipCount = 0, CancellationToken cancellationToken = default)
+            int maxResultCount = int.MaxValue, int skipCount = 0, CancellationToken cancellationToken = default)
             => Task.FromResult(QueryAuditing(organizationUnitId, filter, creator).SortAndPage(sorting, Order.DefaultSorting, skipCount, maxResultCount).ToList());
 
         public Task<List<Order>> GetListOfStopedAsync(CancellationToken cancellationToken = default)
@@ -47,7 +47,7 @@ namespace Jalrinix.WorkOrder.Orders
         public Task<Order> FindDetailsAsync(Guid id, bool detail = false, CancellationToken cancellationToken = default)
             => Task.FromResult(GetQueryable().FirstOrDefault(x => x.Id == id));
 
-        public Task<List<Order>> GetCopyToUsersAsync(Guid userId, string sorting = null, int maxResultCount = 2147483647, int skipCount = 0)
+        public Task<List<Order>> GetCopyToUsersAsync(Guid userId, string sorting = null, int maxResultCount = int.MaxValue, int skipCount = 0)
             => Task.FromResult(QueryCopyTo(userId).SortAndPage(sorting, Order.DefaultSorting, skipCount, maxResultCount).ToList());
 
         public Task<long> GetCopyToUsersCountAsync(Guid userId)
@@ -63,41 +63,41 @@ namespace Jalrinix.WorkOrder.Orders
             => Task.FromResult(Query(filter).LongCount(x => x.CategoryId == categoryId));
 
         public Task<IList<Order>> GetListAsync(string sorting = "CreationTime", string filter = "", Guid? deviceId = null, bool includeDetails = false,
-            int maxResultCount = 2147483647, int skipCount = 0, CancellationToken cancellationToken = default)
+            int maxResultCount = int.MaxValue, int skipCount = 0, CancellationToken cancellationToken = default)
             => Task.FromResult<IList<Order>>(QueryDevice(filter, deviceId).SortAndPage(sorting, Order.DefaultSorting, skipCount, maxResultCount).ToList());
 
         public Task<long> GetCountAsync(string filter = "", Guid? deviceId = null, CancellationToken cancellationToken = default)
             => Task.FromResult(QueryDevice(filter, deviceId).LongCount());
 
         public Task<IList<Order>> GetListByCreatorAsync(Guid creator, Guid? organizationUnitId, string sorting = "CreationTime", string filter = "",
-            bool includeDetails = false, int maxResultCount = 2147483647, int skipCount = 0, CancellationToken cancellationToken = default)
+            bool includeDetails = false, int maxResultCount = int.MaxValue, int skipCount = 0, CancellationToken cancellationToken = default)
             => Task.FromResult<IList<Order>>(QueryCreator(creator, organizationUnitId, filter).SortAndPage(sorting, Order.DefaultSorting, skipCount, maxResultCount).ToList());
 
         public Task<long> GetCountByCreatorAsync(Guid creator, Guid? organizationUnitId, string filter = "", CancellationToken cancellationToken = default)
             => Task.FromResult(QueryCreator(creator, organizationUnitId, filter).LongCount());
 
         public Task<IList<Order>> GetPendingListAsync(Guid userId, Guid? organizationUnitId, string sorting = "", string filter = "",
-            bool includeDetails = false, int maxResultCount = 2147483647, int skipCount = 0, CancellationToken cancellationToken = default)
+            bool includeDetails = false, int maxResultCount = int.MaxValue, int skipCount = 0, CancellationToken cancellationToken = default)
             => Task.FromResult<IList<Order>>(QueryProcess(userId, organizationUnitId, filter, ProcessStatus.Todo).SortAndPage(sorting, Order.DefaultSorting, skipCount, maxResultCount).ToList());
 
         public Task<long> GetPendingCountAsync(Guid userId, Guid? organizationUnitId, string filter = "", CancellationToken cancellationToken = default)
             => Task.FromResult(QueryProcess(userId, organizationUnitId, filter, ProcessStatus.Todo).LongCount());
 
         public Task<IList<Order>> GetProcessingListAsync(Guid userId, Guid? organizationUnitId, string sorting = "CreationTime", string filter = "",
-            bool includeDetails = false, int maxResultCount = 2147483647, int skipCount = 0, CancellationToken cancellationToken = default)
+            bool includeDetails = false, int maxResultCount = int.MaxValue, int skipCount = 0, CancellationToken cancellationToken = default)
             => Task.FromResult<IList<Order>>(QueryProcess(userId, organizationUnitId, filter, ProcessStatus.InProgress).SortAndPage(sorting, Order.DefaultSorting, skipCount, maxResultCount).ToList());
 
         public Task<long> GetProcessingCountAsync(Guid userId, Guid? organizationUnitId, string filter = "", CancellationToken cancellationToken = default)
             => Task.FromResult(QueryProcess(userId, organizationUnitId, filter, ProcessStatus.InProgress).LongCount());
 
         public Task<IList<Order>> GetProcessedListAsync(Guid userId, Guid? organizationUnitId, string sorting = "CreationTime", string filter = "",
-            bool includeDetails = false, int maxResultCount = 2147483647, int skipCount = 0, CancellationToken cancellationToken = default)
+            bool includeDetails = false, int maxResultCount = int.MaxValue, int skipCount = 0, CancellationToken cancellationToken = default)
             => Task.FromResult<IList<Order>>(QueryProcess(userId, organizationUnitId, filter, ProcessStatus.Completed, ProcessStatus.Closed).SortAndPage(sorting, Order.DefaultSorting, skipCount, maxResultCount).ToList());
 
         public Task<long> GetProcessedCountAsync(Guid userId, Guid? organizationUnitId, string filter = "", CancellationToken cancellationToken = default)
             => Task.FromResult(QueryProcess(userId, organizationUnitId, filter, ProcessStatus.Completed, ProcessStatus.Closed).LongCount());
 
-        public Task<List<Order>> GetListAsync(Guid? organizationUnitId = null, string filter = null, int maxResultCount = 2147483647, int skipCount = 0,
+        public Task<List<Order>> GetListAsync(Guid? organizationUnitId = null, string filter = null, int maxResultCount = int.MaxValue, int skipCount = 0,
             string sorting = "CreationTime", bool includeDetails = false, CancellationToken cancellationToken = default)
             => Task.FromResult(Query(filter, organizationUnitId).SortAndPage(sorting, Order.DefaultSorting, skipCount, maxResultCount).ToList());
 
@@ -105,7 +105,7 @@ namespace Jalrinix.WorkOrder.Orders
             => Task.FromResult(Query(filter, organizationUnitId).Count());
 
         public Task<IList<Order>> GetMyListAsync(Guid creatorOrHandler, Guid? organizationUnitId = null, string sorting = "CreationTime", string filter = "",
-            bool includeDetails = false, int maxResultCount = 2147483647, int skipCount = 0, CancellationToken cancellationToken = default)
+            bool includeDetails = false, int maxResultCount = int.MaxValue, int skipCount = 0, CancellationToken cancellationToken = default)
             => Task.FromResult<IList<Order>>(QueryMy(creatorOrHandler, organizationUnitId, filter).SortAndPage(sorting, Order.DefaultSorting, skipCount, maxResultCount).ToList());
 
         public Task<long> GetMyCountAsync(Guid creatorOrHandler, Guid? organizationUnitId = null, string filter = "", CancellationToken cancellationToken = default)

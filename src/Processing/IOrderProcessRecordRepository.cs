@@ -30,7 +30,7 @@ namespace Jalrinix.WorkOrder.Processing
             Guid processId,
             OrderProcessRecordType[] types,
             List<string> tags = null,
-            int maxResultCount = 2147483647,
+            int maxResultCount = int.MaxValue,
             int skipCount = 0,
             CancellationToken cancellationToken = default);
 

@@ -14,7 +14,7 @@ namespace Jalrinix.WorkOrder.Processing
         }
 
         public Task<IList<OrderProcessRecord>> GetListAsync(Guid orderId, Guid processId, OrderProcessRecordType[] types, List<string> tags = null,
-            int maxResultCount = 2147483647, int skipCount = 0, CancellationToken cancellationToken = default)
+            int maxResultCount = int.MaxValue, int skipCount = 0, CancellationToken cancellationToken = default)
             => Task.FromResult<IList<OrderProcessRecord>>(Query(orderId, processId, types, tags).Skip(skipCount).Take(maxResultCount).ToList());
 
         public Task<long> GetCountAsync(Guid orderId, Guid processId, OrderProcessRecordType[] types, List<string> tags = null, CancellationToken cancellationToken = default)
