@@ -30,12 +30,12 @@ namespace Jalrinix.WorkOrder.Orders
             {
                 var clock = scope.ServiceProvider.GetRequiredService<IClock>();
                 var dataFilter = scope.ServiceProvider.GetRequiredService<IDataFilter<IMultiTenant>>();
-                var orderResponsitory = scope.ServiceProvider.GetRequiredService<IOrderRepository>();
+                var orderRepository = scope.ServiceProvider.GetRequiredService<IOrderRepository>();
                 // The tenant filter is off, so paused tickets of every tenant are checked in one
                 // run.
                 using (dataFilter.Disable())
                 {
-                    var stopedOrderList = await orderResponsitory.GetListOfStopedAsync();
+                    var stopedOrderList = await orderRepository.GetListOfStopedAsync();
                     foreach (var order in stopedOrderList)
                     {
                         // Paused tickets with no planned start time stay paused until something
@@ -47,7 +47,7 @@ namespace Jalrinix.WorkOrder.Orders
                             if (order.PlanStartTime.Value <= clock.Now)
                             {
                                 order.Start();
-                                await orderResponsitory.UpdateAsync(order);
+                                await orderRepository.UpdateAsync(order);
                             }
                         }
                     }

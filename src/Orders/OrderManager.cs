@@ -54,7 +54,7 @@ namespace Jalrinix.WorkOrder.Orders
                 var currentCount = await _orderRepository.GetCountAsync(now, CancellationToken);
                 // With step 4, the fifth order on 2024-03-07 gets code 202403070005. A day's
                 // tenth-thousand order widens to five digits rather than wrapping.
-                string code = GenerateCodeAsync(now, 4, currentCount);
+                string code = GenerateCode(now, 4, currentCount);
                 order.SetCode(code);
                 return await _orderStore.CreateAsync(order);
             }
@@ -70,7 +70,7 @@ namespace Jalrinix.WorkOrder.Orders
         /// <summary>
         /// 生成工单编号
         /// </summary>
-        private string GenerateCodeAsync(DateTime now, int step = 5, long currentCount = 0)
+        private string GenerateCode(DateTime now, int step = 5, long currentCount = 0)
         {
             // The default step of 5 is not used here, because the only caller passes 4.
             return now.ToString("yyyy-MM-dd").Replace("-", "")

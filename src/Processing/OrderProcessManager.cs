@@ -202,8 +202,8 @@ namespace Jalrinix.WorkOrder.Processing
 
             // The latest transformation is looked up before the new one is inserted, so it is the
             // earlier step and not this one.
-            var lastT = await EndLastTransformation(process.Id);
-            transform.SetLastTransformationId(lastT.Id);
+            var lastTransformation = await EndLastTransformation(process.Id);
+            transform.SetLastTransformationId(lastTransformation.Id);
             var transformResult = await _orderTransformationRepository.InsertAsync(transform, true, CancellationToken);
             return transformResult;
         }
@@ -216,10 +216,10 @@ namespace Jalrinix.WorkOrder.Processing
         {
             // Marks the newest transformation of the process ended and viewed. It assumes one
             // exists.
-            var lastT = await _orderTransformationRepository.GetLastAsync(processId, CancellationToken);
-            lastT.End();
-            lastT.View();
-            return await _orderTransformationRepository.UpdateAsync(lastT, true, CancellationToken);
+            var lastTransformation = await _orderTransformationRepository.GetLastAsync(processId, CancellationToken);
+            lastTransformation.End();
+            lastTransformation.View();
+            return await _orderTransformationRepository.UpdateAsync(lastTransformation, true, CancellationToken);
         }
 
         public async Task<OrderProcess> CreateAsync(Guid orderId,
@@ -243,13 +243,13 @@ namespace Jalrinix.WorkOrder.Processing
         {
             // Marks the transformation that handed the order to this user as viewed, if there is
             // one, before the Receive record is written.
-            var t1 = await _orderTransformationRepository.FindAsync(orderId, processId, userId, default);
+            var transformation = await _orderTransformationRepository.FindAsync(orderId, processId, userId, default);
 
-            if (t1 != null)
+            if (transformation != null)
             {
-                t1.View();
+                transformation.View();
                 // This update is not auto-saved, unlike the other writes in this class.
-                await _orderTransformationRepository.UpdateAsync(t1);
+                await _orderTransformationRepository.UpdateAsync(transformation);
             }
             return await ProcessOrderAsync(orderId, processId, userId, organizationUnitId, OrderProcessRecordType.Receive);
         }

@@ -36,8 +36,8 @@ namespace Jalrinix.WorkOrder.Processing
             {
                 // Each lambda captures its own loop variable, so each clause tests a different
                 // tag.
-                Expression<Func<OrderProcessRecord, bool>> q1 = o => o.Tags.Any(t => t.Tag == tag);
-                queryTag = queryTag == null ? q1 : queryTag.Or(q1);
+                Expression<Func<OrderProcessRecord, bool>> hasTag = o => o.Tags.Any(t => t.Tag == tag);
+                queryTag = queryTag == null ? hasTag : queryTag.Or(hasTag);
 
             }
             return queryTag;
