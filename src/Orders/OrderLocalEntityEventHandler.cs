@@ -104,9 +104,8 @@ namespace Jalrinix.WorkOrder.Orders
                 {
                     // The completed event carries the same mapped snapshot as the change event,
                     // but without the recomputed CurrentHandlers.
-                    var x = ObjectMapper.Map<Order, OrderChangedEto>(order);
                     //触发完成事件
-                    var orderCompletedEventData = new OrderCompletedEventData { Order = x };
+                    var orderCompletedEventData = new OrderCompletedEventData { Order = ObjectMapper.Map<Order, OrderChangedEto>(order) };
                     await _distributedEventBus.PublishAsync(orderCompletedEventData);
 
                     // The completion event is published before its log is written, so a failure in

@@ -170,8 +170,7 @@ namespace Jalrinix.WorkOrder.Processing
                 var user = await _jalrizoUserRepository.FindAsync(userId);
                 record.SetProcessInfo($"【{user?.UserName}】接收了工单！");
             }
-            record = await _orderProcessRecordRepository.InsertAsync(record, true, CancellationToken);
-            return record;
+            return await _orderProcessRecordRepository.InsertAsync(record, true, CancellationToken);
         }
 
         /// <summary>
@@ -204,8 +203,7 @@ namespace Jalrinix.WorkOrder.Processing
             // earlier step and not this one.
             var lastTransformation = await EndLastTransformation(process.Id);
             transform.SetLastTransformationId(lastTransformation.Id);
-            var transformResult = await _orderTransformationRepository.InsertAsync(transform, true, CancellationToken);
-            return transformResult;
+            return await _orderTransformationRepository.InsertAsync(transform, true, CancellationToken);
         }
         /// <summary>
         /// 修改最后的上一次的流转为已查看

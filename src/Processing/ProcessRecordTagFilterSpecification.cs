@@ -26,10 +26,9 @@ namespace Jalrinix.WorkOrder.Processing
             {
                 Tags = new List<string>();
             }
-            if (Tags == null || !Tags.Any())
+            if (!Tags.Any())
             {
-                queryTag = queryTag ?? (o => true);
-                return queryTag;
+                return o => true;
             }
 
             foreach (var tag in Tags)
