@@ -5,7 +5,7 @@ using Jalrinix.WorkOrder.Users;
 using Volo.Abp.Domain.Entities;
 using Xunit;
 
-namespace Jalrinix.WorkOrder.Tests.Jobs
+namespace Jalrinix.WorkOrder.Tests.Services
 {
     public class OrderProcessManagerTests : WorkOrderTestBase
     {

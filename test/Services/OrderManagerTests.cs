@@ -4,7 +4,7 @@ using Jalrinix.WorkOrder.Tags;
 using Jalrinix.WorkOrder.Users;
 using Xunit;
 
-namespace Jalrinix.WorkOrder.Tests.Jobs
+namespace Jalrinix.WorkOrder.Tests.Services
 {
     public class OrderManagerTests : WorkOrderTestBase
     {

@@ -9,7 +9,7 @@ using Volo.Abp.Domain.Repositories;
 using Volo.Abp.EventBus.Distributed;
 using Xunit;
 
-namespace Jalrinix.WorkOrder.Tests.Jobs
+namespace Jalrinix.WorkOrder.Tests.Services
 {
     public class HandlerTests : WorkOrderTestBase
     {
